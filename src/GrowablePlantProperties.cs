@@ -31,8 +31,8 @@ public class GrowablePlantProperties : ScriptableObject
     public void copyProperty( GrowablePlantProperties toCopy)
     {
         plant = toCopy.plant;
-        // Shares the array rather than copying it, so later colour edits affect both objects.
-        materials = toCopy.materials;
+        // Copies the array, so later colour edits affect this object only.
+        materials = (Material[])toCopy.materials.Clone();
     }
 
     public void nextPlant()

@@ -133,6 +133,8 @@ public class GardenTests
         Assert.Equal("SunflowerBloom", MeshOf(UnityEngine.Object.FindObjectOfType<SpiningPreview>()));
         Assert.Equal("SunflowerBloom", MeshOf(garden.manager.slotRenderers[0]));
         Assert.Equal("Red, Yellow", string.Join(", ", garden.manager.slotRenderers[0].GetComponentInChildren<MeshRenderer>().materials.Select(m => m.name)));
+        Assert.All(garden.slots.Skip(1), s => Assert.Equal("Daisy White Yellow", s.plantProperties.plant.name + " " + Colours(s.plantProperties)));
+        Assert.Equal("White Yellow", Colours(garden.manager.defaultProperty));
     }
 
     [Fact]
