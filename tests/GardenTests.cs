@@ -196,6 +196,7 @@ public class GardenTests
             Assert.Equal(garden.sunMoon.lightColor.colorKeys[time == 0.5f ? 1 : 0].color, garden.sunMoon.light.color);
             Assert.Equal(garden.sunMoon.ambientLightColor.Evaluate(time), RenderSettings.ambientLight);
             Assert.Equal(time == 0.5f ? 0 : 1, garden.sunMoon.starMaterial.color.a, 3);
+            Assert.Equal(garden.sunMoon.atmosphereIntensity.Evaluate(time).grayscale, garden.sunMoon.skyMaterial.GetFloat("_AtmosphereThickness"));
         }
     }
 
