@@ -70,8 +70,6 @@ namespace UnityEngine
         }
 
         static float Degrees(double radians) => (float)((radians * Mathf.Rad2Deg % 360 + 360) % 360);
-
-        public override string ToString() => $"({x:F3}, {y:F3}, {z:F3}, {w:F3})";
     }
 
     public struct Color

@@ -188,7 +188,7 @@ namespace UnityEngine
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
 
         /// <summary>With worldPositionStays, the object keeps its place in the world; else its local one.</summary>
         public void SetParent(Transform newParent, bool worldPositionStays = true)
