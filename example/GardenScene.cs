@@ -100,8 +100,9 @@ public partial class Garden
             {
                 GameObject button = Child(colorCanvas, colours[i].name, new Vector3(570 + i * 40, 200 - slot * 60, 0));
                 button.AddComponent<Image>().material = colours[i];
-                colorButtons[slot].Add(button.AddComponent<ColorButton>());
-                colorButtons[slot][i].material = colours[i];
+                ColorButton colorButton = button.AddComponent<ColorButton>();
+                colorButton.material = colours[i];
+                colorButtons[slot].Add(colorButton);
             }
         }
 

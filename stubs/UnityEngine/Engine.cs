@@ -50,12 +50,12 @@ namespace UnityEngine
         public static void Frame()
         {
             float frameTime = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
-            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(b => !b.started))
+            MonoBehaviour[] started = Object.FindObjectsOfType<MonoBehaviour>();
+            foreach (MonoBehaviour behaviour in started.Where(b => !b.started))
             {
                 behaviour.started = true;
                 Send(behaviour, "Start");
             }
-            MonoBehaviour[] started = Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.started).ToArray();
             Time.deltaTime = Time.fixedDeltaTime;
             for (fixedTimeOwed += frameTime; fixedTimeOwed >= Time.fixedDeltaTime - 1e-6; fixedTimeOwed -= Time.fixedDeltaTime)
             {

@@ -185,18 +185,17 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent => parentTransform;
+        public Transform parent { get; private set; }
 
         /// <summary>With worldPositionStays, the object keeps its place in the world; else its local one.</summary>
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
-            parentTransform?.children.Remove(this);
-            parentTransform = newParent;
+            parent?.children.Remove(this);
+            parent = newParent;
             newParent?.children.Add(this);
             if (worldPositionStays)
             {
