@@ -146,13 +146,14 @@ public class GrowablePlantsManager : MonoBehaviour
             Destroy(plant);
         }
 
+        plants = new List<GameObject>();
+
         LoadPlant[] loadedPlants = SaveScript.LoadAllPlants();
 
-        // A null result keeps the old list, which may still hold the destroyed objects.
+        // A null result leaves the garden empty.
         if (loadedPlants != null)
         {
 
-            plants = new List<GameObject>();
             foreach (LoadPlant loadPlant in loadedPlants)
             {
                 GameObject plant = Instantiate(growablePlantPrefab, loadPlant.position, Quaternion.Euler(loadPlant.rotation), transform);
@@ -205,11 +206,11 @@ public class GrowablePlantsManager : MonoBehaviour
         // Previews the final growth stage.
         GameObject thisPlant = Instantiate(activeSlot.plantProperties.plant.growthStagesMeshes[activeSlot.plantProperties.plant.growthStagesMeshes.Length - 1]);
 
-        previewModel.GetComponent<MeshFilter>().mesh = thisPlant.GetComponent<MeshFilter>().mesh;
+        previewModel.GetComponent<MeshFilter>().mesh = thisPlant.GetComponent<MeshFilter>().sharedMesh;
         previewModel.GetComponent<MeshRenderer>().materials = activeSlot.plantProperties.materials;
 
         // activeSlot.number must match the slot's index in slotRenderers.
-        slotRenderers[activeSlot.number].GetComponentInChildren<MeshFilter>().mesh = thisPlant.GetComponent<MeshFilter>().mesh;
+        slotRenderers[activeSlot.number].GetComponentInChildren<MeshFilter>().mesh = thisPlant.GetComponent<MeshFilter>().sharedMesh;
         slotRenderers[activeSlot.number].GetComponentInChildren<MeshRenderer>().materials = activeSlot.plantProperties.materials;
 
         // The temporary instance only supplied the mesh.
@@ -227,7 +228,7 @@ public class GrowablePlantsManager : MonoBehaviour
             }
 
             GameObject thisPlant = Instantiate(hotbarSlots[i].plantProperties.plant.growthStagesMeshes[hotbarSlots[i].plantProperties.plant.growthStagesMeshes.Length - 1]);
-            slotRenderers[i].GetComponentInChildren<MeshFilter>().mesh = thisPlant.GetComponent<MeshFilter>().mesh;
+            slotRenderers[i].GetComponentInChildren<MeshFilter>().mesh = thisPlant.GetComponent<MeshFilter>().sharedMesh;
             slotRenderers[i].GetComponentInChildren<MeshRenderer>().materials = hotbarSlots[i].plantProperties.materials;
             Destroy(thisPlant);
         }

@@ -201,7 +201,7 @@ public static class SaveScript
         BinaryFormatter bf = new BinaryFormatter();
         // The file name is the key, so SaveAllPlants and SaveAllProperties each own a separate
         // file.
-        FileStream file = new FileStream(savePath + "/" + key, FileMode.OpenOrCreate);
+        FileStream file = new FileStream(savePath + "/" + key, FileMode.Create);
         bf.Serialize(file, obj);
         file.Close();
     }
@@ -218,9 +218,10 @@ public static class SaveScript
         // types used here.
         if(File.Exists(path))
         {
-            FileStream file = new FileStream(path, FileMode.Open);
-            obj = (T)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = new FileStream(path, FileMode.Open))
+            {
+                obj = (T)bf.Deserialize(file);
+            }
         } else
         {
             Debug.LogWarning("No Save File found for Loading " + key);

@@ -158,6 +158,8 @@ public class GardenTests
     [Fact]
     public void SlotsAndPlantsComeBackTheSameAfterARestart()
     {
+        Play("slot 0", Click(new Vector3(2, 0, 2)), "load");
+        Assert.Empty(garden.manager.plants);
         Play("edit 3", "previous", "color1 Red", "color2 Purple", "slot 3", Click(new Vector3(-1, 0, 4)), "wait 7");
         GrowablePlant before = Plants[0];
         Restart();
