@@ -46,12 +46,12 @@ public class GrowablePlant : MonoBehaviour
 
         // Spacing between stages: with 10 minutes and 3 meshes, 600000 ms over 2 gaps gives 300000
         // ms per stage.
-        long plantTime1 = (long)(((plantProperties.plant.minutesForFullGrowth * 60f) * 1000) / (stageTimesMills.Length - 1));
+        long stageDurationMills = (long)(((plantProperties.plant.minutesForFullGrowth * 60f) * 1000) / (stageTimesMills.Length - 1));
 
         for(int i = 0; i < stageTimesMills.Length; i++)
         {
             // Stage 0 starts at planting time and the last stage at full growth.
-            stageTimesMills[i] = plantTimeMills + plantTime1 * i;
+            stageTimesMills[i] = plantTimeMills + stageDurationMills * i;
         }
 
         // Captured after any scale change above, so the wobble offsets from the planted size.

@@ -46,28 +46,28 @@ public class SavePlant
     public float[] rotation = new float[3];
 
     // Constructor with instances of GrowablePlant
-    public SavePlant(GameObject ctx)
+    public SavePlant(GameObject plantObject)
     {
-        GrowablePlant plantctx = ctx.GetComponent<GrowablePlant>();
+        GrowablePlant growablePlant = plantObject.GetComponent<GrowablePlant>();
 
-        this.plant = plantctx.plantProperties.plant.name;
+        this.plant = growablePlant.plantProperties.plant.name;
         // This assumes at least two materials per plant; a shorter array throws here and aborts
         // the whole save.
-        this.material1 = plantctx.plantProperties.materials[0].name;
-        this.material2 = plantctx.plantProperties.materials[1].name;
+        this.material1 = growablePlant.plantProperties.materials[0].name;
+        this.material2 = growablePlant.plantProperties.materials[1].name;
 
-        this.position[0] = ctx.transform.position.x;
-        this.position[1] = ctx.transform.position.y;
-        this.position[2] = ctx.transform.position.z;
+        this.position[0] = plantObject.transform.position.x;
+        this.position[1] = plantObject.transform.position.y;
+        this.position[2] = plantObject.transform.position.z;
 
         // The rotation comes from BendAndSway.origRotation, not from the transform's current
         // rotation.
-        Quaternion bendancesway = ctx.GetComponent<BendAndSway>().origRotation;
-        this.rotation[0] = bendancesway.eulerAngles.x;
-        this.rotation[1] = bendancesway.eulerAngles.y;
-        this.rotation[2] = bendancesway.eulerAngles.z;
+        Quaternion origRotation = plantObject.GetComponent<BendAndSway>().origRotation;
+        this.rotation[0] = origRotation.eulerAngles.x;
+        this.rotation[1] = origRotation.eulerAngles.y;
+        this.rotation[2] = origRotation.eulerAngles.z;
 
-        this.plantTime = plantctx.getPlantedAtTime();
+        this.plantTime = growablePlant.getPlantedAtTime();
     }
 }
 
@@ -161,10 +161,10 @@ public static class SaveScript
         {
             // A name with no matching asset under Resources gives null for that entry, and the
             // loop carries on without any error.
-            Plant plantenum = Resources.Load<Plant>("Plants/" + loadedProperties[i].plant);
+            Plant plant = Resources.Load<Plant>("Plants/" + loadedProperties[i].plant);
             Material material1 = Resources.Load<Material>("ColorMaterials/" + loadedProperties[i].material1);
             Material material2 = Resources.Load<Material>("ColorMaterials/" + loadedProperties[i].material2);
-            properties[i] = new GrowablePlantProperties(plantenum, new Material[] {material1, material2});
+            properties[i] = new GrowablePlantProperties(plant, new Material[] {material1, material2});
         }
         return properties;
     }
@@ -182,7 +182,7 @@ public static class SaveScript
 
         for(int i = 0; i < loadedPlants.Length; i++)
         {
-            Plant plantenum = Resources.Load<Plant>("Plants/" + loadedPlants[i].plant);
+            Plant plant = Resources.Load<Plant>("Plants/" + loadedPlants[i].plant);
             Material material1 = Resources.Load<Material>("ColorMaterials/" + loadedPlants[i].material1);
             Material material2 = Resources.Load<Material>("ColorMaterials/" + loadedPlants[i].material2);
             // Each array is read from indices 0 to 2, matching the three floats written per vector
@@ -191,7 +191,7 @@ public static class SaveScript
             Vector3 rotation = new Vector3(loadedPlants[i].rotation[0], loadedPlants[i].rotation[1], loadedPlants[i].rotation[2]);
             long time = loadedPlants[i].plantTime;
 
-            plants[i] = new LoadPlant(plantenum, new Material[] { material1, material2 }, time, position, rotation);
+            plants[i] = new LoadPlant(plant, new Material[] { material1, material2 }, time, position, rotation);
         }
         return plants;
     }

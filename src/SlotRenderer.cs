@@ -25,12 +25,12 @@ public class SlotRenderer : MonoBehaviour
         }
 
         Bounds bounds = mesh.mesh.bounds;
-        float diff = bounds.size.y;
+        float height = bounds.size.y;
 
         // The mesh is shown at 100x scale, so height times 100 plus a small margin fits it in
         // view.
-        slotCamera.orthographicSize = diff * 100 + .3f;
+        slotCamera.orthographicSize = height * 100 + .3f;
         // Half of the scaled height centres the camera vertically; -10 on X sets it to the side.
-        slotCamera.transform.position = mesh.transform.position + new Vector3(-10, diff * 50f + .1f, 0);
+        slotCamera.transform.position = mesh.transform.position + new Vector3(-10, height * 50f + .1f, 0);
     }
 }
