@@ -100,10 +100,7 @@ public class GrowablePlantProperties : ScriptableObject
 
         foreach(Plant thisPlant in manager.allPlantFiles)
         {
-            string name1 = thisPlant.name;
-            string name2 = plant.name;
-
-            if (name1.Equals(name2))
+            if (thisPlant.name.Equals(plant.name))
             {
                 return index;
             }

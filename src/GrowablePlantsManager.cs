@@ -113,7 +113,7 @@ public class GrowablePlantsManager : MonoBehaviour
 
                 // Removed from the list before destroying so ticking and saving skip it.
                 plants.Remove(hit.rigidbody.gameObject);
-                GameObject sound = Instantiate(DestroySoundPrefab, hit.transform.position, new Quaternion());
+                Instantiate(DestroySoundPrefab, hit.transform.position, new Quaternion());
                 Destroy(hit.rigidbody.gameObject);
             }
 
@@ -326,7 +326,7 @@ public class GrowablePlantsManager : MonoBehaviour
         // -1 makes Init use the current time as planting time.
         plant.GetComponent<GrowablePlant>().Init(plantProperties.plant, plantProperties.materials, -1);
 
-        GameObject thisSound = Instantiate(PlantSoundPrefab, plant.transform.position, new Quaternion());
+        Instantiate(PlantSoundPrefab, plant.transform.position, new Quaternion());
         
         plants.Add(plant);
     }
