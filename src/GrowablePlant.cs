@@ -12,9 +12,9 @@ public class GrowablePlant : MonoBehaviour
     long[] stageTimesMills;
 
     /// <summary>
-    /// DateTime ticks are 100 ns, so dividing by 10000 gives milliseconds.
+    /// Planting time in milliseconds; a loaded plant replaces it with its saved time.
     /// </summary>
-    long plantTimeMills = System.DateTime.Now.Ticks / 10000;
+    long plantTimeMills = System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMillisecond;
 
     private Vector3 origScale;
     private float timeSinceGrow = 1f;
@@ -139,13 +139,13 @@ public class GrowablePlant : MonoBehaviour
 
         // Reapplied after the mesh swap so submeshes keep their two colours.
         meshRenderer.materials = plantProperties.materials;
-        GameObject particle = Instantiate(growParticlePrefab, this.transform);
+        Instantiate(growParticlePrefab, this.transform);
 
         timeSinceGrow = 1f;
     }
 
     private long currentTimeMills()
     {
-        return System.DateTime.Now.Ticks / 10000;
+        return System.DateTime.Now.Ticks / System.TimeSpan.TicksPerMillisecond;
     }
 }
